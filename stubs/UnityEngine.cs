@@ -288,10 +288,9 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity;
-        public float mass = 1f;
+        public Vector3 velocity; // of a body of mass 1
 
-        public void AddForce(Vector3 force) => velocity += force * (Time.deltaTime / mass);
+        public void AddForce(Vector3 force) => velocity += force * Time.deltaTime;
     }
 
     public class Collision
