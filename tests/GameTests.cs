@@ -204,6 +204,10 @@ public class GameTests
         Run("wait 1");
         Assert.Equal((scale, "(1.00, 1.00, 1.00)"), (iec.cameraPanel.transform.localScale, scale.ToString()));
         Assert.Equal("RGBA(1.000, 0.000, 0.000, 1.000)", iec.invertMaterial.GetColor("_Color").ToString());
+        iec.cameraPanel.transform.localScale = scale * 0.1f;
+        iec.ScaleInvertEffect();
+        Run("wait 1");
+        Assert.True(iec.cameraPanel.transform.localScale.y > 0.1f);
         iec.revertInvertEffect();
         Engine.Quit();
         Assert.Equal((false, new Color(1, 1, 1), "Invert"), (iec.cameraPanel.activeSelf, iec.invertMaterial.GetColor("_Color"), iec.invertMaterial.shader.name));

@@ -76,6 +76,7 @@ public class InvertEffectController : MonoBehaviour
             if (tX == 0f && tY == 0f && tZ == 0f)
             {
                 lerp = false;
+                xLerpDone = yLerpDone = zLerpDone = false;
             }
         }
 
