@@ -49,7 +49,7 @@ public class Enemy : MonoBehaviour
         }
 
         target = GameObject.FindGameObjectWithTag("PlayerTarget");
-        transform.position = Vector3.MoveTowards(transform.transform.position, target.transform.position, moveSpeed * Time.deltaTime);
+        transform.position = Vector3.MoveTowards(transform.position, target.transform.position, moveSpeed * Time.deltaTime);
         transform.LookAt(target.transform.position);
 
         InvertMesh();
