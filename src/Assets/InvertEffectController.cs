@@ -35,13 +35,13 @@ public class InvertEffectController : MonoBehaviour
     {       
         if (lerp)
         {                    
-            Vector3 pos = cameraPanel.transform.localScale;
+            Vector3 scale = cameraPanel.transform.localScale;
 
-            pos.x = Mathf.Lerp(pos.x, goToScale.x, tX);
-            pos.y = Mathf.Lerp(pos.y, goToScale.y, tY);
-            pos.z = Mathf.Lerp(pos.z, goToScale.z, tZ);
+            scale.x = Mathf.Lerp(scale.x, goToScale.x, tX);
+            scale.y = Mathf.Lerp(scale.y, goToScale.y, tY);
+            scale.z = Mathf.Lerp(scale.z, goToScale.z, tZ);
 
-            cameraPanel.transform.localScale = pos;
+            cameraPanel.transform.localScale = scale;
 
             //Animates each axis separately
             if(!xLerpDone)
