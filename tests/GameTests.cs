@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// One test a job of shared/JOBS.md, then the rules they rest on, in the levels that example/ builds.
+// One test for each thing the game does, then the rules they rest on, in the levels that example/ builds.
 // The engine stand-in keeps its state in statics: one class, so xunit runs the tests one at a time.
 public class GameTests
 {
